@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using PrinoNix.Service;
+using Xunit;
+
+public class Tests
+{
+    private static readonly string Server;
+
+    static Tests()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        Server = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+        free.Stop();
+    }
+
+    // Runs call against a listener on 127.0.0.1 that answers each request with status and answer(url); returns "url body" of each request
+    private static async Task<List<string>> Serve(int status, Func<string, string> answer, Func<Task> call)
+    {
+        var asked = new List<string>();
+        var listener = new HttpListener();
+        listener.Prefixes.Add(Server);
+        listener.Start();
+        var serving = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                var context = await listener.GetContextAsync();
+                asked.Add(context.Request.RawUrl + " " + new StreamReader(context.Request.InputStream).ReadToEnd());
+                byte[] body = Encoding.UTF8.GetBytes(answer(context.Request.RawUrl));
+                context.Response.StatusCode = status;
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }
+        });
+        try
+        {
+            await call();
+        }
+        finally
+        {
+            listener.Close();
+        }
+        return asked;
+    }
+
+    [Fact]
+    public void LogAppendsErrorsAndSkipsDebugWithoutFlag()
+    {
+        string error = "error " + Guid.NewGuid(), debug = "debug " + Guid.NewGuid();
+        Log.Write(Log.LogLevel.ERROR, error);
+        Log.Write(Log.LogLevel.DEBUG, debug);
+        string logged = File.ReadAllText(FileHelper.LogsFilePath());
+        Assert.Contains("] " + error, logged);
+        Assert.DoesNotContain(debug, logged);
+    }
+
+    [Fact]
+    public async Task PostSendsFormAndIsTrueOnlyOnOk()
+    {
+        bool ok = false, other = true;
+        var asked = await Serve(200, url => url == "/ok" ? "OK" : "FAIL", async () =>
+        {
+            ok = await new Webservice().Post(Server + "ok", new Dictionary<string, string> { { "name", "a b" } });
+            other = await new Webservice().Post(Server + "other", new Dictionary<string, string>());
+        });
+        Assert.True(ok);
+        Assert.False(other);
+        Assert.Equal(new[] { "/ok name=a+b", "/other " }, asked);
+    }
+
+    [Fact]
+    public async Task GetThrowsOnErrorStatus()
+    {
+        await Serve(500, url => "OK", () => Assert.ThrowsAsync<HttpRequestException>(() => new Webservice().Get(Server)));
+    }
+
+    [Fact]
+    public void DoneRaisesThreadDoneWithItsArguments()
+    {
+        var worker = new ThreadWorker();
+        var args = new EventArgs();
+        object raised = null;
+        worker.ThreadDone += (sender, e) => raised = e;
+        worker.Done(args);
+        Assert.Same(args, raised);
+    }
+}
