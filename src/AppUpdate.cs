@@ -6,8 +6,8 @@ namespace PrinoNix.Service
     class AppUpdate
     {
         public const string VERSION = "2.0.0";
-        private const string CHECK_URL = "https://updates.example/v1/support-app.txt?current=";
-        private const string SETUP_URL = "https://downloads.example/SupportSetup.exe";
+        private static readonly string CHECK_URL = Environment.GetEnvironmentVariable("UPDATE_CHECK_URL") ?? "https://updates.example/v1/support-app.txt?current=";
+        private static readonly string SETUP_URL = Environment.GetEnvironmentVariable("SETUP_URL") ?? "https://downloads.example/SupportSetup.exe";
 
         public static async Task<bool> Run()
         {

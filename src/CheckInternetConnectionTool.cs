@@ -5,7 +5,7 @@ namespace PrinoNix.Service
 {
     class CheckInternetConnectionTool
     {
-        private const string CHECK_URL = "https://cdn.example/check-internet";
+        private static readonly string CHECK_URL = Environment.GetEnvironmentVariable("INTERNET_CHECK_URL") ?? "https://cdn.example/check-internet";
 
         public static async Task<bool> Run()
         {

@@ -19,6 +19,9 @@ public class Tests
         free.Start();
         Server = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
         free.Stop();
+        Environment.SetEnvironmentVariable("UPDATE_CHECK_URL", Server + "v1/support-app.txt?current=");
+        Environment.SetEnvironmentVariable("SETUP_URL", Server + "SupportSetup.exe");
+        Environment.SetEnvironmentVariable("INTERNET_CHECK_URL", Server + "check-internet");
     }
 
     // Runs call against a listener on 127.0.0.1 that answers each request with status and answer(url); returns "url body" of each request
@@ -80,6 +83,36 @@ public class Tests
     public async Task GetThrowsOnErrorStatus()
     {
         await Serve(500, url => "OK", () => Assert.ThrowsAsync<HttpRequestException>(() => new Webservice().Get(Server)));
+    }
+
+    [Fact]
+    public async Task InternetCheckIsTrueOnlyWhenServerAnswersOk()
+    {
+        bool ok = false, other = true, error = true;
+        var asked = await Serve(200, url => "OK", async () => ok = await CheckInternetConnectionTool.Run());
+        await Serve(200, url => "FAIL", async () => other = await CheckInternetConnectionTool.Run());
+        await Serve(500, url => "OK", async () => error = await CheckInternetConnectionTool.Run());
+        Assert.Equal(new[] { "/check-internet " }, asked);
+        Assert.True(ok);
+        Assert.False(other);
+        Assert.False(error);
+    }
+
+    [Fact]
+    public async Task UpdateDownloadsSetupOnlyWhenServerAnswersAnotherVersion()
+    {
+        bool current = true, error = true, update = false;
+        File.Delete(FileHelper.SetupPath());
+        var asked = await Serve(200, url => "OK", async () => current = await AppUpdate.Run());
+        await Serve(500, url => "2.1.0", async () => error = await AppUpdate.Run());
+        Assert.Equal(new[] { "/v1/support-app.txt?current=2.0.0 " }, asked);
+        Assert.False(current);
+        Assert.False(error);
+        Assert.False(File.Exists(FileHelper.SetupPath()));
+
+        await Serve(200, url => url == "/SupportSetup.exe" ? "setup" : "2.1.0", async () => update = await AppUpdate.Run());
+        Assert.True(update);
+        Assert.Equal("setup", File.ReadAllText(FileHelper.SetupPath()));
     }
 
     [Fact]
