@@ -31,7 +31,7 @@ public class Tests
         var listener = new HttpListener();
         listener.Prefixes.Add(Server);
         listener.Start();
-        var serving = Task.Run(async () =>
+        _ = Task.Run(async () =>
         {
             while (listener.IsListening)
             {
