@@ -13,8 +13,7 @@ namespace PrinoNix.Service
         {
             if(await NeedsUpdate())
             {
-                DownloadUpdate();
-                return true;
+                return DownloadUpdate();
             }
             return false;
         }
@@ -40,16 +39,18 @@ namespace PrinoNix.Service
             return true;
         }
 
-        private static void DownloadUpdate()
+        private static bool DownloadUpdate()
         {
             try
             {
                 Webservice webservice = new Webservice();
                 webservice.DownloadFile(SETUP_URL, FileHelper.SetupPath());
+                return true;
             }
             catch (Exception e)
             {
                 Log.Write(Log.LogLevel.DEBUG, "Failed request: " + SETUP_URL + ", " + e.Message);
+                return false;
             }
         }
     }

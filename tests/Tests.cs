@@ -101,7 +101,7 @@ public class Tests
     [Fact]
     public async Task UpdateDownloadsSetupOnlyWhenServerAnswersAnotherVersion()
     {
-        bool current = true, error = true, update = false;
+        bool current = true, error = true, failed = true, update = false;
         File.Delete(FileHelper.SetupPath());
         var asked = await Serve(200, url => "OK", async () => current = await AppUpdate.Run());
         await Serve(500, url => "2.1.0", async () => error = await AppUpdate.Run());
@@ -109,6 +109,11 @@ public class Tests
         Assert.False(current);
         Assert.False(error);
         Assert.False(File.Exists(FileHelper.SetupPath()));
+
+        Directory.CreateDirectory(FileHelper.SetupPath());
+        await Serve(200, url => "2.1.0", async () => failed = await AppUpdate.Run());
+        Directory.Delete(FileHelper.SetupPath());
+        Assert.False(failed);
 
         await Serve(200, url => url == "/SupportSetup.exe" ? "setup" : "2.1.0", async () => update = await AppUpdate.Run());
         Assert.True(update);
