@@ -10,37 +10,42 @@ namespace PrinoNix.Service
         public async Task<string> Get(string uri)
         {
             Log.Write(Log.LogLevel.DEBUG, "GET " + uri);
-            var httpClient = new HttpClient();
+            using (var httpClient = new HttpClient())
+            {
+                HttpResponseMessage response = await httpClient.GetAsync(uri);
+                response.EnsureSuccessStatusCode();
+                string responseBody = await response.Content.ReadAsStringAsync();
 
-            HttpResponseMessage response = await httpClient.GetAsync(uri);
-            response.EnsureSuccessStatusCode();
-            string responseBody = await response.Content.ReadAsStringAsync();
-
-            return responseBody;
+                return responseBody;
+            }
         }
 
         public async Task<Boolean> Post(string uri, Dictionary<string, string> data)
         {
             Log.Write(Log.LogLevel.DEBUG, "POST " + uri);
-            var httpClient = new HttpClient();
-            var Content = new FormUrlEncodedContent(data);
-            HttpResponseMessage response = await httpClient.PostAsync(uri, Content);
-            response.EnsureSuccessStatusCode();
-            string result = await response.Content.ReadAsStringAsync();
-            Log.Write(Log.LogLevel.DEBUG, "POST RESULT: " + result);
-
-            if (result == "OK")
+            using (var httpClient = new HttpClient())
             {
-                return true;
-            }
+                var Content = new FormUrlEncodedContent(data);
+                HttpResponseMessage response = await httpClient.PostAsync(uri, Content);
+                response.EnsureSuccessStatusCode();
+                string result = await response.Content.ReadAsStringAsync();
+                Log.Write(Log.LogLevel.DEBUG, "POST RESULT: " + result);
 
-            return false;
+                if (result == "OK")
+                {
+                    return true;
+                }
+
+                return false;
+            }
         }
 
         public void DownloadFile(string url, string path)
         {
-            var webclient = new System.Net.WebClient();
-            webclient.DownloadFile(url, path);
+            using (var webclient = new System.Net.WebClient())
+            {
+                webclient.DownloadFile(url, path);
+            }
         }
     }
 }
